@@ -1,0 +1,6 @@
+[System.Serializable]
+public class CustomText
+{
+    public int id;
+    public string text;
+}

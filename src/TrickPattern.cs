@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TrickPattern : ScriptableObject
+{
+    public TrickPatternData[] pattern;
+}
