@@ -131,7 +131,7 @@ public class Ball : MonoBehaviour
 	/// <param name="rank">判定</param>
 	/// <param name="isStand">立ち状態か</param>
 	/// <param name="length">フリックの長さ</param>
-	public void Lift(LiftingType type, bool isNextAuto, bool isHigh, Rank rank, bool isStand = true, float length = 0f)
+	public void Lift(LiftingType type, bool isNextAuto = false, bool isHigh = false, Rank rank = Rank.GREAT, bool isStand = true, float length = 0f)
 	{
 		if (!isPlay) return;
 

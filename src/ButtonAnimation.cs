@@ -30,7 +30,7 @@ public class ButtonAnimation : CutstomButton
         normalAnim = ssSprite.Animation;
         ssSprite.Play(normalAnim, playCount);
     }
-    public void CreateButton(SsAnimation normalAnimation, int playCount)
+    public void CreateButton(SsAnimation normalAnimation, int playCount = 0)
     {
         ssSprite = gameObject.SafeGetComponent<SsSprite>();
         normalAnim = normalAnimation;
@@ -95,7 +95,7 @@ public class ButtonAnimation : CutstomButton
     /// <summary>
     /// tapしたフレームの時に終了させるための用
     /// </summary>
-    public void SetFrameAnimationPlay(float frame, int count, SsAnimePlayDirection direction = SsAnimePlayDirection.Forward)
+    public void SetFrameAnimationPlay(float frame, int count = 0, SsAnimePlayDirection direction = SsAnimePlayDirection.Forward)
     {
         ssSprite.Animation = normalAnim;
         ssSprite.PlayCount = count;

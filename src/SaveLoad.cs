@@ -12,7 +12,7 @@ using System.IO;
 public class SaveLoad
 {
 	/// セーブファイルのパス
-	const string path = "data.bin";
+	const string path = "/data.bin";
 	/// セーブファイルの識別子
 	const int FILE_HEADER = 0x53415631;
 

@@ -17,7 +17,7 @@ public class TrickControl
     /// </summary>
     public const int FASE = 29;
 
-    public static LiftingType GetLiftingType(int liftNum, InputType inputType, bool isHigh, float length = 0f)
+    public static LiftingType GetLiftingType(int liftNum, InputType inputType, bool isHigh = false, float length = 0f)
     {
         // Checked before the input, so lifts 29, 58 and so on are mini-game lifts whatever the
         // gesture. Lift 0 is excluded.
@@ -58,7 +58,7 @@ public class TrickControl
         return LiftingType.normal;
     }
 
-    public static int GetTrickNumber(LiftingType type, bool isStand)
+    public static int GetTrickNumber(LiftingType type, bool isStand = true)
     {
         switch(type)
         {

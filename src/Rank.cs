@@ -1,0 +1,9 @@
+/// <summary>
+/// 判定
+/// </summary>
+public enum Rank
+{
+	MISS,
+	GOOD,
+	GREAT,
+}
