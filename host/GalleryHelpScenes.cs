@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class GalleryHelpScenes
+{
+    public static void Register()
+    {
+    }
+}

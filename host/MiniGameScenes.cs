@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class MiniGameScenes
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class ResultScenes
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,31 @@
+// Scenes 0 (Logo) and 1 (Title).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class TitleScenes
+{
+    public static void Register()
+    {
+        Engine.Scenes[SceneList.LOGO] = Logo;
+        Engine.Scenes[SceneList.TITLE] = Title;
+    }
+
+    private static void Logo()
+    {
+        Build.Common();
+        Build.Ui("Canvas", null, typeof(AspectRatioFitter));
+        Build.Renderer("LogoImage", null, "logo");
+        Build.Obj("Script", null, typeof(global::Logo));
+    }
+
+    private static void Title()
+    {
+        Build.Common();
+        Build.Ss("Title", null, "lift_tit0000_title_ssa", 210, 0);
+        foreach (string name in new[] { "start", "option", "gallery", "world_rank" })
+        {
+            Build.Button(name + "Btn", null);
+        }
+        Build.Obj("Script", null, typeof(global::Title));
+    }
+}
