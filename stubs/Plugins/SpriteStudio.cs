@@ -135,13 +135,14 @@ public class SsSprite : MonoBehaviour
     public bool hFlip;
     public AnimationCallback AnimationFinished;
 
-    // Setting an animation resets the frame range to its own.
+    // Setting an animation resets the frame range to its own and stops it until played.
     public SsAnimation Animation
     {
         get { return animation; }
         set
         {
             animation = value;
+            playing = false;
             parts = null;
             StartFrame = 0f;
             EndFrame = value == null ? 0f : value.EndFrame;
@@ -160,25 +161,27 @@ public class SsSprite : MonoBehaviour
         if (PlayAtStart && animation != null) PlayFirst();
     }
 
+    // The last frame shows for one step; the step after, the animation loops or ends.
     void Update()
     {
         if (!playing || animation == null) return;
-        float step = animation.FPS * Speed * Time.deltaTime;
         bool forward = direction == SsAnimePlayDirection.Forward;
-        AnimFrame += forward ? step : -step;
-        if (forward ? AnimFrame < EndFrame : AnimFrame > StartFrame) return;
-        playedCount++;
-        if (PlayCount == 0 || playedCount < PlayCount)
+        if (IsLastFrame())
         {
-            float length = EndFrame - StartFrame;
-            AnimFrame = forward ? StartFrame + (AnimFrame - EndFrame) : EndFrame - (StartFrame - AnimFrame);
-            if (length <= 0f) AnimFrame = forward ? StartFrame : EndFrame;
+            playedCount++;
+            if (PlayCount == 0 || playedCount < PlayCount)
+            {
+                AnimFrame = FirstFrame();
+                return;
+            }
+            playing = false;
+            if (AnimationFinished != null) AnimationFinished(this);
+            if (DestroyAtEnd) Destroy(gameObject);
             return;
         }
-        AnimFrame = forward ? EndFrame : StartFrame;
-        playing = false;
-        if (AnimationFinished != null) AnimationFinished(this);
-        if (DestroyAtEnd) Destroy(gameObject);
+        float step = animation.FPS * Speed * Time.deltaTime;
+        AnimFrame += forward ? step : -step;
+        if (forward ? AnimFrame > EndFrame : AnimFrame < StartFrame) AnimFrame = forward ? EndFrame : StartFrame;
     }
 
     // Resumes from the current frame, or from the start when it already stands at the end.

@@ -180,14 +180,7 @@ namespace UnityEngine
         public static void Frame()
         {
             frameCount++;
-            foreach (MonoBehaviour mb in Behaviours())
-            {
-                if (!mb.started && mb.enabled)
-                {
-                    mb.started = true;
-                    Call(mb, "Start");
-                }
-            }
+            StartNew();
             Physics2D.Step();
             foreach (MonoBehaviour mb in Behaviours())
             {
@@ -214,6 +207,20 @@ namespace UnityEngine
                 AsyncOperation op = pendingAsync;
                 LoadScene(op.scene);
                 op.isDone = true;
+            }
+        }
+
+        // Start for the behaviours not yet started; input reaches a scene only after this, as the
+        // engine's event system runs after Start.
+        private static void StartNew()
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+            {
+                if (!mb.started && mb.enabled)
+                {
+                    mb.started = true;
+                    Call(mb, "Start");
+                }
             }
         }
 
@@ -410,6 +417,7 @@ namespace UnityEngine
         // parents, that has an enabled handler; an object whose collider is disabled gets none.
         public static void Click(string name)
         {
+            StartNew();
             GameObject go = Target(name);
             Input.touchCount = 1;
             if (go != null)
@@ -430,6 +438,7 @@ namespace UnityEngine
         public static void Drag(string name, float dx, float dy)
         {
             const int steps = 5;
+            StartNew();
             GameObject go = Target(name);
             if (go == null)
             {
