@@ -135,7 +135,8 @@ public class SsSprite : MonoBehaviour
     public bool hFlip;
     public AnimationCallback AnimationFinished;
 
-    // Setting an animation resets the frame range to its own.
+    // Setting an animation resets the frame range to its own; the current frame stays (within
+    // the new range), so scripts that want the first frame set it themselves.
     public SsAnimation Animation
     {
         get { return animation; }
@@ -145,7 +146,7 @@ public class SsSprite : MonoBehaviour
             parts = null;
             StartFrame = 0f;
             EndFrame = value == null ? 0f : value.EndFrame;
-            AnimFrame = direction == SsAnimePlayDirection.Forward ? StartFrame : EndFrame;
+            if (AnimFrame > EndFrame) AnimFrame = EndFrame;
         }
     }
 
