@@ -309,9 +309,9 @@ public class Result : BaseScene
 			int totalScore = SingleTon<GameManager>.Instance.score + SingleTon<GameManager>.Instance.comboScore;
 			
 			hiscore = 0;
-			if(PlayerPrefs.HasKey("Score0"))
+			if(SaveLoad.IsHaveData())
 			{
-				hiscore = PlayerPrefs.GetInt("Score0");
+				hiscore = SingleTon<GameManager>.Instance.data.ranking[0];
 			}
 
 			
@@ -548,6 +548,7 @@ public class Result : BaseScene
 			//スコア増加中
 			case State.scoreUp:
 				StopCoroutine("ScoreCountUp");
+				score = SingleTon<GameManager>.Instance.score + SingleTon<GameManager>.Instance.comboScore;
 				//スコア更新
 				scoreSprite[SCORE].ValueUpdate(SingleTon<GameManager>.Instance.score);
 				scoreSprite[COMBO_SCORE].ValueUpdate(SingleTon<GameManager>.Instance.comboScore);
