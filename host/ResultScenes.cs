@@ -24,7 +24,7 @@ public static class ResultScenes
         Number("TotalScoreSprite", null, new Vector3(-64f, 50f));
         // The gauge's frame is the share of the level's experience, 0..100.
         Build.Ss("ExpGage", null, "lift_result0000_gage_ssa", 100, 1, false);
-        Build.Ss("LevelUp", null, "lift_result0000_level_up_ssa", 60, 1, false);
+        Build.Ss("LevelUp", null, "lift_result0000_level_up_ssa", 90, 1, false);
         Build.Ss("Window", null, "lift_result0000_window_ssa", 15, 1, false);
         Build.Obj("LevelUpText", null, typeof(TextMesh));
         Build.Button("OkBtnAnim", null).transform.localPosition = new Vector3(-120f, -380f);
