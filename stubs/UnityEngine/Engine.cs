@@ -43,7 +43,11 @@ namespace UnityEngine
         // Forgets every object and all state, for a fresh start of the program.
         public static void Reset()
         {
-            foreach (GameObject go in objects) go.destroyed = true;
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear();
             coroutines.Clear();
             destroyQueue.Clear();
