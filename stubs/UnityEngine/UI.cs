@@ -37,6 +37,8 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
+        // Listeners added at run time are not serialized: a clone starts with none.
+        [field: NonSerialized]
         public ButtonClickedEvent onClick { get; private set; } = new ButtonClickedEvent();
 
         public void OnPointerClick(PointerEventData eventData)
