@@ -135,7 +135,8 @@ public class SsSprite : MonoBehaviour
     public bool hFlip;
     public AnimationCallback AnimationFinished;
 
-    // Setting an animation resets the frame range to its own and stops it until played.
+    // Setting an animation resets the frame range to its own and stops it until played; the
+    // current frame stays (within the new range), so scripts that want the first frame set it.
     public SsAnimation Animation
     {
         get { return animation; }
@@ -146,7 +147,7 @@ public class SsSprite : MonoBehaviour
             parts = null;
             StartFrame = 0f;
             EndFrame = value == null ? 0f : value.EndFrame;
-            AnimFrame = direction == SsAnimePlayDirection.Forward ? StartFrame : EndFrame;
+            if (AnimFrame > EndFrame) AnimFrame = EndFrame;
         }
     }
 
