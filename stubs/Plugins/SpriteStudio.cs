@@ -122,6 +122,7 @@ public class SsSprite : MonoBehaviour
     private SsAnimation animation;
     private SsAnimePlayDirection direction = SsAnimePlayDirection.Forward;
     private bool playing;
+    private bool finished;
     private int playedCount;
     private SsPart[] parts;
 
@@ -162,27 +163,34 @@ public class SsSprite : MonoBehaviour
         if (PlayAtStart && animation != null) PlayFirst();
     }
 
-    // The last frame shows for one step; the step after, the animation loops or ends.
     void Update()
     {
         if (!playing || animation == null) return;
+        float step = animation.FPS * Speed * Time.deltaTime;
         bool forward = direction == SsAnimePlayDirection.Forward;
-        if (IsLastFrame())
+        AnimFrame += forward ? step : -step;
+        if (forward ? AnimFrame < EndFrame : AnimFrame > StartFrame) return;
+        playedCount++;
+        if (PlayCount == 0 || playedCount < PlayCount)
         {
-            playedCount++;
-            if (PlayCount == 0 || playedCount < PlayCount)
-            {
-                AnimFrame = FirstFrame();
-                return;
-            }
-            playing = false;
-            if (AnimationFinished != null) AnimationFinished(this);
-            if (DestroyAtEnd) Destroy(gameObject);
+            float length = EndFrame - StartFrame;
+            AnimFrame = forward ? StartFrame + (AnimFrame - EndFrame) : EndFrame - (StartFrame - AnimFrame);
+            if (length <= 0f) AnimFrame = forward ? StartFrame : EndFrame;
             return;
         }
-        float step = animation.FPS * Speed * Time.deltaTime;
-        AnimFrame += forward ? step : -step;
-        if (forward ? AnimFrame > EndFrame : AnimFrame < StartFrame) AnimFrame = forward ? EndFrame : StartFrame;
+        AnimFrame = forward ? EndFrame : StartFrame;
+        playing = false;
+        finished = true;
+    }
+
+    // The end is reported after the frame's Updates, so scripts still see a finished play on its
+    // last frame before a finish handler plays something else.
+    void LateUpdate()
+    {
+        if (!finished) return;
+        finished = false;
+        if (AnimationFinished != null) AnimationFinished(this);
+        if (DestroyAtEnd) Destroy(gameObject);
     }
 
     // Resumes from the current frame, or from the start when it already stands at the end.

@@ -1,7 +1,7 @@
 // Stand-in for the engine's runtime: the frame loop that calls the scripts' message methods
-// (Awake, Start, Update, OnDestroy, OnApplicationPause, OnGUI), coroutines, scene loading,
-// deferred destruction, cloning, pointer-event dispatch and the screen dump. The host program
-// registers scene and prefab builders here and drives it; output goes to Engine.Out.
+// (Awake, Start, Update, LateUpdate, OnDestroy, OnApplicationPause, OnGUI), coroutines, scene
+// loading, deferred destruction, cloning, pointer-event dispatch and the screen dump. The host
+// program registers scene and prefab builders here and drives it; output goes to Engine.Out.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -176,7 +176,8 @@ namespace UnityEngine
             return pendingAsync;
         }
 
-        // One frame: Start, physics, Update, coroutines, OnGUI, then destruction and loading.
+        // One frame: Start, physics, Update, coroutines, LateUpdate, OnGUI, then destruction and
+        // loading.
         public static void Frame()
         {
             frameCount++;
@@ -187,6 +188,10 @@ namespace UnityEngine
                 if (mb.started && mb.enabled && Live(mb)) Call(mb, "Update");
             }
             StepCoroutines();
+            foreach (MonoBehaviour mb in Behaviours())
+            {
+                if (mb.started && mb.enabled && Live(mb)) Call(mb, "LateUpdate");
+            }
             foreach (MonoBehaviour mb in Behaviours())
             {
                 if (!mb.enabled || !Live(mb)) continue;
