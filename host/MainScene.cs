@@ -11,12 +11,14 @@ public static class MainScene
     public static void Register()
     {
         Engine.Scenes[SceneList.MAIN] = Game;
-        Engine.Prefabs["Prefab/FinishAnimation"] = () => Build.Ss("FinishAnimation", null, "lift_main0000_finish_ssa").gameObject;
+        Engine.Prefabs["Prefab/FinishAnimation"] = () =>
+            Build.Ss("FinishAnimation", null, "lift_main0000_finish_ssa").gameObject;
     }
 
-    // Lengths of the player's animations that the game times against the ball: the opening kick
-    // meets the ball at frame 12, and a kick (played from frame 9) must end before the ball falls
-    // back, as the next tap waits for it. Others keep the placeholder's length.
+    // The player's animations that the game times against the ball get a length: the opening kick
+    // (which meets the ball at frame 12) and a kick (played from frame 9) must end before the ball
+    // falls back, as the next kick waits for them; a stance switch must end before the ball comes
+    // down from a high lift. Others keep the placeholder's length.
     private static readonly string[] Kicks =
     {
         "lift_trick0004_anime_1_ssa", "defo_0002_kick_r00_ssa", "defo_0002_kick_l00_ssa",
@@ -31,17 +33,22 @@ public static class MainScene
         db.GetAnime("lift_trick0002_trick02_ssa").EndFrame = 30;
         db.GetAnime("lift_trick0002_trick02_02_ssa").EndFrame = 30;
 
-        foreach (string name in new[] { "BGCamera", "PlayerCamera", "AnimationCamera" }) Build.Camera(name, null, 4.8f);
+        foreach (string name in new[] { "BGCamera", "PlayerCamera", "AnimationCamera" })
+        {
+            Build.Camera(name, null, 4.8f);
+        }
         Build.Camera("SpriteCamera", null, 480f);
 
-        // The ball's side, in world units.
+        // The player's side. The player's SsSprite comes before Player, whose Update must see a
+        // finished play on its last frame before the finish handler moves on.
         Transform stage = Build.Obj("Stage").transform;
         stage.localScale = new Vector3(0.01f, 0.01f, 1f);
         Build.Ss("SubPlayer", stage, null, 60, 1, false).transform.localPosition = new Vector3(-42f, -240f, 0f);
         Obj(stage, "Player", -42f, -240f, typeof(SsSprite), typeof(Player));
         Build.Renderer("Frame", stage, "frame").transform.localPosition = new Vector3(22.7f, -145f, -1f);
         Build.Ss("TrickName", null, null, 60, 1, false);
-        GameObject ball = Obj(null, "Ball", -0.25f, -1.1f, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Ball));
+        GameObject ball = Build.Obj("Ball", null,
+            typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Ball));
         ball.GetComponent<SpriteRenderer>().sprite = Build.Blank("ball");
         ball.GetComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.4f);
         ball.GetComponent<Ball>().ballRigidbody = ball.GetComponent<Rigidbody2D>();
@@ -65,8 +72,8 @@ public static class MainScene
         Build.Obj("Animation");
 
         // The scene script, whose box is the floor below the kick area; then the screen input.
-        Obj(null, "Script", 0f, 0f, typeof(GameMain), typeof(GameMainUI), typeof(BoxCollider2D));
-        BoxCollider2D floor = GameObject.Find("Script").GetComponent<BoxCollider2D>();
+        BoxCollider2D floor = Build.Obj("Script", null, typeof(GameMain), typeof(GameMainUI), typeof(BoxCollider2D))
+            .GetComponent<BoxCollider2D>();
         floor.size = new Vector2(20f, 1f);
         floor.offset = new Vector2(0f, -2.9f);
         Build.Obj("Touch", null, typeof(TouchWTap));

@@ -143,6 +143,7 @@ public class MainGameTests : Game
         Do("wait 2");
         Assert.Equal(500 + score, Score());
         Assert.Equal(gauges, Gauges());
+        Assert.Contains("minikick", OnBeat());
         Assert.Empty(Engine.Errors);
     }
 
@@ -210,6 +211,7 @@ public class MainGameTests : Game
     public void BackFromAFailedMiniGameTheComboIsZeroAndPlayGoesOn()
     {
         BackFrom(2, false);
+        Assert.Contains("sound 03_Main_sequence3", Printed);
         Assert.Contains("minikick", WaitFor("minikick", 2));
         Assert.Equal(0, GameManager.Instance.combo);
         OnBeat();
@@ -334,7 +336,7 @@ public class MainGameTests : Game
         Assert.Contains("trick02_02_ssa", Shown("Player"));
         Do("wait 1.1");
         Assert.Contains("kick_r00_ssa frame 0/24", Shown("Player"));
-        OnBeat();
+        Assert.Contains("minikick", OnBeat());
         Assert.Contains("defo_0002_kick", Shown("Player"));
         Assert.Empty(Engine.Errors);
     }
