@@ -58,12 +58,12 @@ public static class MainScene
 
         // The UI, in pixels.
         Build.Renderer("StartText", null, "start_text").transform.position = new Vector3(0f, 100f, 0f);
-        Digits(Obj(null, "ScoreSprite", -200f, 420f, typeof(SpriteNumber)).transform, 7);
+        Build.Number("ScoreSprite", null, new Vector3(-200f, 420f, 0f), 7);
         Build.Ui("AddScoreSprite", null, typeof(Text));
         Build.Ss("Effect", null, null, 60, 1, false).transform.position = new Vector3(0f, 420f, 0f);
         Transform combo = Build.Renderer("Combo", null, "combo").transform;
         combo.position = new Vector3(160f, 300f, 0f);
-        Digits(Obj(combo, "ComboSprite", 0f, 0f, typeof(SpriteNumber)).transform, 3);
+        Build.Number("ComboSprite", combo, Vector3.zero, 3);
         Build.Ss("ComboEffect", null, null, 60, 1, false).transform.position = combo.position;
         Build.Ss("MirrorBall", null, null, 60, 0).transform.position = new Vector3(0f, 380f, 0f);
         Transform gauges = Obj(null, "Gauge", -280f, 360f).transform;
@@ -84,11 +84,5 @@ public static class MainScene
         GameObject go = Build.Obj(name, parent, components);
         go.transform.localPosition = new Vector3(x, y, 0f);
         return go;
-    }
-
-    // The digits Num0..Num(count-1) that a SpriteNumber draws with.
-    private static void Digits(Transform number, int count)
-    {
-        for (int i = 0; i < count; i++) Build.Renderer("Num" + i, number, null);
     }
 }

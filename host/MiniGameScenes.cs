@@ -29,12 +29,7 @@ public static class MiniGameScenes
     // The time left, drawn with the given number of digits, two of them after the comma.
     private static void Timer(int digits)
     {
-        Transform timer = Build.Obj("Timer", null, typeof(SpriteNumber)).transform;
-        timer.position = new Vector3(-1f, 4f, 0f);
-        for (int i = 0; i < digits; i++)
-        {
-            Build.Renderer("Num" + i, timer);
-        }
+        Transform timer = Build.Number("Timer", null, new Vector3(-1f, 4f, 0f), digits);
         Build.Renderer("Comma", timer);
     }
 

@@ -19,9 +19,9 @@ public static class ResultScenes
     {
         Build.Common(480f);
         Build.Camera("AnimationCamera", null, 480f);
-        Number("ScoreSprite", null, new Vector3(-64f, 250f));
-        Number("ComboSprite", null, new Vector3(-64f, 150f));
-        Number("TotalScoreSprite", null, new Vector3(-64f, 50f));
+        Build.Number("ScoreSprite", null, new Vector3(-64f, 250f), Digits);
+        Build.Number("ComboSprite", null, new Vector3(-64f, 150f), Digits);
+        Build.Number("TotalScoreSprite", null, new Vector3(-64f, 50f), Digits);
         // The gauge's frame is the share of the level's experience, 0..100.
         Build.Ss("ExpGage", null, "lift_result0000_gage_ssa", 100, 1, false);
         Build.Ss("LevelUp", null, "lift_result0000_level_up_ssa", 90, 1, false);
@@ -39,11 +39,11 @@ public static class ResultScenes
         for (int i = 0; i < 3; i++)
         {
             // Each row slides left for about 11 frames before the script sets it at x -128.
-            Number("Rank" + i, null, new Vector3(-55f, 247f - 130f * i));
+            Build.Number("Rank" + i, null, new Vector3(-55f, 247f - 130f * i), Digits);
         }
         Transform scoreBase = Build.Renderer("ScoreBase", null).transform;
         scoreBase.localPosition = new Vector3(0f, -200f);
-        Number("ThisTimeScore", scoreBase, new Vector3(-128f, 0f));
+        Build.Number("ThisTimeScore", scoreBase, new Vector3(-128f, 0f), Digits);
         Build.Button("OKBtn", null).transform.localPosition = new Vector3(0f, -380f);
         Build.Obj("Script", null, typeof(global::Ranking));
     }
@@ -65,16 +65,5 @@ public static class ResultScenes
         SsSprite sprite = Build.Ss("RankingNew", null, "lift_ranking0000_new_ssa", 30, 0);
         sprite.transform.localPosition = new Vector3(200f, 0f);
         return sprite.gameObject;
-    }
-
-    // A SpriteNumber: a row of digit renderers named Num0 upward.
-    private static void Number(string name, Transform parent, Vector3 position)
-    {
-        GameObject number = Build.Obj(name, parent, typeof(SpriteNumber));
-        number.transform.localPosition = position;
-        for (int i = 0; i < Digits; i++)
-        {
-            Build.Renderer("Num" + i, number.transform, "number0000_0");
-        }
     }
 }

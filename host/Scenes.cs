@@ -94,6 +94,18 @@ public static class Build
         Obj("SpriteStudioDatabase", null, typeof(SsAssetDatabase));
     }
 
+    // A SpriteNumber: a row of digit renderers named Num0 upward.
+    public static Transform Number(string name, Transform parent, Vector3 position, int digits)
+    {
+        Transform number = Obj(name, parent, typeof(SpriteNumber)).transform;
+        number.localPosition = position;
+        for (int i = 0; i < digits; i++)
+        {
+            Renderer("Num" + i, number, "number0000_0");
+        }
+        return number;
+    }
+
     // A SpriteStudio button.
     public static ButtonAnimation Button(string name, Transform parent)
     {
