@@ -71,6 +71,23 @@ public class TitleTests : Game
     }
 
     [Fact]
+    public void ALateClickAnswersWithinOneButtonReplay()
+    {
+        Start(SceneList.TITLE);
+        Do("touch", "wait 6", "click optionBtn", "wait 5");
+        Assert.Equal(SceneList.HELP, Engine.Scene);
+    }
+
+    [Fact]
+    public void NothingMovesWhileTheAppIsPaused()
+    {
+        Start(SceneList.TITLE);
+        Do("wait 3", "pause", "wait 5");
+        Assert.DoesNotContain("startBtn", Do("show"));
+        Assert.Contains("ad: resumed", Do("resume"));
+    }
+
+    [Fact]
     public void AdIsSetUpOnTheFirstVisitAndShownLater()
     {
         // A fresh install: the ad SDK has not been set up yet.

@@ -34,6 +34,8 @@ namespace UnityEngine
         private static bool building;
         private static int prefabDepth;
         private static int pendingLoad = -1;
+        // The app is in the background: no frames run.
+        private static bool paused;
         internal static AsyncOperation pendingAsync;
         internal static int frameCount;
         internal static GameObject guiOwner;
@@ -54,6 +56,7 @@ namespace UnityEngine
             Errors.Clear();
             pendingLoad = -1;
             pendingAsync = null;
+            paused = false;
             frameCount = 0;
             Scene = -1;
             Time.timeScale = 1f;
@@ -231,7 +234,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            int frames = (int)Math.Round(seconds / FrameTime);
+            int frames = paused ? 0 : (int)Math.Round(seconds / FrameTime);
             for (int i = 0; i < frames; i++) Frame();
         }
 
@@ -475,6 +478,7 @@ namespace UnityEngine
 
         public static void Pause(bool pause)
         {
+            paused = pause;
             foreach (MonoBehaviour mb in Behaviours()) Call(mb, "OnApplicationPause", pause);
         }
 
