@@ -20,36 +20,17 @@ public enum SsInterpolationType
 
 public enum SsKeyAttr
 {
-    PosX,
-    PosY,
-    Angle,
-    ScaleX,
-    ScaleY,
-    Trans,
-    Hide,
-    User,
-    Sound,
 }
 
 public enum SsKeyValueType
 {
-    Data,
     Param,
-    Point,
-    Palette,
-    Color,
-    Vertex,
     User,
     Sound,
 }
 
 public enum SsKeyCastType
 {
-    Bool,
-    Int,
-    Float,
-    Degree,
-    Other,
 }
 
 public interface SsKeyFrameInterface

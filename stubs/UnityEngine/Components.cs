@@ -123,7 +123,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public static class Physics2D
@@ -208,7 +207,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
         // The game's Resources folder: found from the working directory or the program's folder
-        // upward, unless set.
+        // upward.
         public static string Root
         {
             get
@@ -226,7 +225,6 @@ namespace UnityEngine
                 }
                 return root;
             }
-            set { root = value; }
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }

@@ -60,7 +60,6 @@ namespace UnityEngine
             frameCount = 0;
             Scene = -1;
             Time.timeScale = 1f;
-            Time.time = 0f;
             Input.Clear();
             PlayerPrefs.Forget();
             Resources.Forget();
@@ -204,7 +203,6 @@ namespace UnityEngine
             }
             guiOwner = null;
             Input.Clear();
-            Time.time += Time.deltaTime;
             FlushDestroyed();
             if (pendingLoad >= 0)
             {
@@ -555,7 +553,7 @@ namespace UnityEngine
             set { dataPath = value; }
         }
 
-        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
+        public static void LoadLevel(int index) { Engine.LoadLater(index); }
 
         public static AsyncOperation LoadLevelAsync(int index) { return Engine.LoadAsync(index); }
     }
@@ -563,7 +561,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale = 1f;
-        public static float time;
 
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
 
@@ -579,7 +576,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
     }
 
@@ -607,7 +603,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
+            { "Default", 0 },
         };
 
         // Layers the project names get the user slots from 8 on, in the order they are asked for.
@@ -615,7 +611,7 @@ namespace UnityEngine
         {
             if (!layers.TryGetValue(layerName, out int layer))
             {
-                layer = 8 + layers.Count - 5;
+                layer = 7 + layers.Count;
                 layers[layerName] = layer;
             }
             return layer;
@@ -673,10 +669,10 @@ namespace UnityEngine
     }
 }
 
+// BaseScene imports this namespace and calls nothing in it; a type keeps the namespace there.
 namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        public static void LoadScene(int sceneBuildIndex) { Engine.LoadLater(sceneBuildIndex); }
     }
 }

@@ -293,8 +293,6 @@ namespace UnityEngine
             return found;
         }
 
-        public Transform Find(string name) { return FindChild(name); }
-
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
         public void Translate(Vector3 translation, Space relativeTo)
