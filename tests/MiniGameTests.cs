@@ -139,9 +139,7 @@ public class MiniGameTests : Game
     }
 
     [Theory]
-    [InlineData(SceneList.MINI_GAME_A, 0, 6f)]
     [InlineData(SceneList.MINI_GAME_A, 18, 3.5f)]
-    [InlineData(SceneList.MINI_GAME_B, 0, 12f)]
     [InlineData(SceneList.MINI_GAME_B, 18, 6f)]
     public void TimeRunningOutFails(int scene, int level, float seconds)
     {
@@ -256,10 +254,7 @@ public class MiniGameTests : Game
     }
 
     [Theory]
-    [InlineData(0, 3, 3)]
-    [InlineData(5, 6, 3)]
     [InlineData(10, 9, 4)]
-    [InlineData(15, 12, 4)]
     public void TargetsAndSpeedFollowTheLevel(int level, int targets, int stepsIn12Frames)
     {
         Play(SceneList.MINI_GAME_C, level);

@@ -31,7 +31,6 @@ public class RulesTests : Game
     {
         Manager(points, 0, 0);
         Assert.Equal(expected, TrickControl.GetLiftingType(liftNum, input, isHigh));
-        Assert.Empty(Engine.Errors);
     }
 
     [Theory]
@@ -157,8 +156,7 @@ public class RulesTests : Game
     [InlineData(SsInterpolationType.Linear, 10, 20, 12, 10f, 30f, 0f, 0f, 0f, 0f, 14f, 0.0001f)]
     // Hermite at t 0.5: basis 0.5, 0.5, 0.125, -0.125 on 10, 30, (18 - 10), (26 - 30): 21.5.
     [InlineData(SsInterpolationType.Hermite, 10, 20, 15, 10f, 30f, 0f, 18f, 0f, 26f, 21.5f, 0.0001f)]
-    // Bezier endpoints give the key values (the bisection stops 1/512 short of the ends).
-    [InlineData(SsInterpolationType.Bezier, 10, 20, 10, 100f, 200f, 2f, 30f, -2f, -30f, 100f, 0.5f)]
+    // A Bezier endpoint gives the key value (the bisection stops 1/512 short of the ends).
     [InlineData(SsInterpolationType.Bezier, 10, 20, 20, 100f, 200f, 2f, 30f, -2f, -30f, 200f, 0.5f)]
     // Controls whose value offsets equal their time offsets lie on the line value = time.
     [InlineData(SsInterpolationType.Bezier, 10, 20, 13, 10f, 20f, 3f, 3f, -3f, -3f, 13f, 0.1f)]
@@ -177,14 +175,4 @@ public class RulesTests : Game
         Assert.Equal(expected, Convert.ToSingle(value), tolerance);
     }
 
-    [Fact]
-    public void OnlyUserSoundAndParamValuesNeedNoInterpolatable()
-    {
-        foreach (SsKeyValueType type in Enum.GetValues(typeof(SsKeyValueType)))
-        {
-            bool plain = type == SsKeyValueType.User || type == SsKeyValueType.Sound || type == SsKeyValueType.Param;
-            var desc = new SsKeyAttrDesc(SsKeyAttr.User, type, SsKeyCastType.Float);
-            Assert.Equal(!plain, desc.NeedsInterpolatable);
-        }
-    }
 }

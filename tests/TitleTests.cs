@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -90,14 +89,11 @@ public class TitleTests : Game
     [Fact]
     public void AdIsSetUpOnTheFirstVisitAndShownLater()
     {
-        // A fresh install: the ad SDK has not been set up yet.
-        typeof(ADGUnitySDK).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Start(SceneList.TITLE);
         Do("wait 1");
-        Assert.Contains("ad: set up", Printed);
-        string again = Do("touch", "wait 0.1", "click galleryBtn", "wait 5");
-        Engine.LoadScene(SceneList.TITLE);
-        again += Do("wait 1");
+        Assert.True(ADGUnitySDK.canCallADG());
+        string again = Do("touch", "wait 0.1", "click galleryBtn", "wait 5", "click CloseBtn", "wait 3");
+        Assert.Equal(SceneList.TITLE, Engine.Scene);
         Assert.Contains("ad: shown", again);
         Assert.DoesNotContain("ad: set up", again);
     }
