@@ -1,9 +1,9 @@
 /*
  * Turns pointer events into GameMain actions and tells single taps from double taps while
  * GameMain's IsDoubleTap allows double taps. A press reads that flag. While it is set, clicks are
- * counted, a second click sends wTap, and Update sends a plain tap once the 0.3 second window runs
- * out. A drag sends one flick after passing a threshold scaled from a 640 by 960 reference to the
- * camera's viewport.
+ * counted, a second click sends wTap, and Update sends a plain tap once the 0.3 second window from
+ * the first click runs out. A drag sends one flick after passing a threshold scaled from a 640 by
+ * 960 reference to the camera's viewport.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -48,12 +48,12 @@ public class TouchWTap : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerD
 
     void Update()
     {
-        if(isDoubleTap)
+        if(isDoubleTap && tapCount > 0)
         {
             tapTime -= Time.deltaTime;
 
-            // The window counts down only while isDoubleTap is set. When it lapses, the pending
-            // tap is sent and the count starts over.
+            // The window counts down only while isDoubleTap is set and a click is pending. When it
+            // lapses, the pending tap is sent and the count starts over.
             if(tapTime < 0)
             {
                 isDoubleTap = false;

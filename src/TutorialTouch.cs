@@ -1,9 +1,9 @@
 /*
  * Turns pointer events into actions for the Tutorial component on the object named Script. A press
  * asks Tutorial's IsDoubleTap whether double taps count. If they do, clicks are counted, the
- * second sends wTap, and Update sends a tap when the 0.3 second window lapses; otherwise each
- * click is a tap. A drag sends one flick on its dominant axis once its summed delta exceeds a
- * fixed 4 units.
+ * second sends wTap, and Update sends a tap when the 0.3 second window from the first click
+ * lapses; otherwise each click is a tap. A drag sends one flick on its dominant axis once its
+ * summed delta exceeds a fixed 4 units.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -34,7 +34,7 @@ public class TutorialTouch : MonoBehaviour, IDragHandler, IEndDragHandler, IPoin
 
     void Update()
     {
-        if(isDoubleTap)
+        if(isDoubleTap && tapCount > 0)
         {
             tapTime -= Time.deltaTime;
 

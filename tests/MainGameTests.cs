@@ -161,6 +161,17 @@ public class MainGameTests : Game
         Assert.Empty(Engine.Errors);
     }
 
+    // While a switch is allowed, a flick is no tap: no kick follows it on its own.
+    [Fact]
+    public void FlickOnTheHighBallIsNotFollowedByAKick()
+    {
+        Kickoff(1);
+        OnBeat("drag Touch 0 300");
+        Do("wait 1.6");
+        Assert.InRange(BallY(), 1f, 3f);
+        Assert.DoesNotContain("minikick", Do("drag Touch 0 -300", "wait 0.5"));
+    }
+
     [Fact]
     public void BallOnTheFloorIsAMissAndTheGameStartsAgain()
     {
