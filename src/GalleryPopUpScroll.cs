@@ -157,6 +157,7 @@ public class GalleryPopUpScroll : MonoBehaviour, IDragHandler,IEndDragHandler
 	public void ClosePopUp()
 	{
 		StopCoroutine ("ResetPosition");
+		state = State.idle;
 
 		for(int i = 0;i < popUp.Length;i++)
 		{

@@ -96,6 +96,17 @@ public class GalleryHelpTests : Game
     }
 
     [Fact]
+    public void PopUpClosedWhileAPageSlidesStillTurnsPagesWhenOpenedAgain()
+    {
+        Gallery();
+        Do("click Btn2", "wait 0.5", "drag PopUpScroll -200 0", "click PopUpClose");
+        Do("click Btn2", "wait 0.5", "drag PopUpScroll -200 0", "wait 1");
+        Assert.Equal("4 / 6", Find<Text>("PageNum").text);
+        Assert.StartsWith("One Leg Heel Pop:", Shown());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void CloseBtnGoesToTitle()
     {
         Gallery();
