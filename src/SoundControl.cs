@@ -82,6 +82,7 @@ public class SoundControl : SingleTon<SoundControl>
   public void PlaySE(string name)
   {
     if (!se.clips.ContainsKey(name)) { return; }
+    if (se.player == null) { Start(); }
 
     if (se.clips[name].clip == null)
     {

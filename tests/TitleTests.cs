@@ -112,6 +112,14 @@ public class TitleTests : Game
     }
 
     [Fact]
+    public void AnEffectPlaysBeforeTheSoundPlayersHaveStarted()
+    {
+        Start(SceneList.GALLERY);
+        SingleTon<SoundControl>.Instance.PlaySE("btn");
+        Assert.Contains("sound 01_total_botan", Printed);
+    }
+
+    [Fact]
     public void FadeCoversTheViewAndCallsBack()
     {
         Start(SceneList.TITLE);
