@@ -26,18 +26,23 @@ public class SaveLoad
 		BinaryWriter writer = new BinaryWriter(file);
 		
 		// 書き込みます。
-		int[] ranking = saveData.ranking ?? new int[0];
-		writer.Write(FILE_HEADER);
-		writer.Write(ranking.Length);
-		for(int i = 0; i < ranking.Length; i++)
+		try
 		{
-			writer.Write(ranking[i]);
+			int[] ranking = saveData.ranking ?? new int[0];
+			writer.Write(FILE_HEADER);
+			writer.Write(ranking.Length);
+			for(int i = 0; i < ranking.Length; i++)
+			{
+				writer.Write(ranking[i]);
+			}
+			writer.Write(saveData.level);
+			writer.Write(saveData.exp);
 		}
-		writer.Write(saveData.level);
-		writer.Write(saveData.exp);
-		
-		// ストリームを閉じます。
-		writer.Close();
+		finally
+		{
+			// ストリームを閉じます。
+			writer.Close();
+		}
 	}
 
 	/// セーブファイルを読み込みします

@@ -89,6 +89,7 @@ public class RulesTests : Game
         Assert.False(SaveLoad.IsHaveData());
 
         SaveLoad.Save(new SaveData { ranking = new[] { 900, 500, 70, 3 }, level = 7, exp = 42 });
+        Assert.True(File.Exists(SaveFile));
         SaveData loaded = SaveLoad.Load();
 
         Assert.Equal(new[] { 900, 500, 70, 3 }, loaded.ranking);
