@@ -106,7 +106,7 @@ public class GameMainUI : MonoBehaviour
 		}
 		
 		comboNum.SetSprite(cons, true);
-		if (combo <= 2)
+		if (combo < 2)
 		{
 			comboNum.transform.parent.gameObject.SetActive(false);
 		}

@@ -11,6 +11,8 @@ public class ImageNumber : MonoBehaviour
     private Image[] numbers;
     private Sprite[] numSprite;
     private int currentValue;
+    // The width the images are already spaced by, so a later SetSprite moves them only by the change.
+    private float spacing;
 
     // Use this for initialization
     void Awake()
@@ -64,8 +66,9 @@ public class ImageNumber : MonoBehaviour
         for(int i = 0; i < numbers.Length; i++)
         {
             numbers[i].sprite = numSprite[0];
-            numbers[i].rectTransform.Translate(Vector3.right * width * i);
+            numbers[i].rectTransform.Translate(Vector3.right * (width - spacing) * i);
         }
+        spacing = width;
     }
 
     public int GetShowValue()

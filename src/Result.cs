@@ -598,13 +598,7 @@ public class Result : BaseScene
 				//トリック情報もしくは解放情報を取得
 				SetLevelMessage();
 
-				if(isShowTrickText)
-				{
-					StartCoroutine("ShowWindow", false);
-					break;
-				}
-					
-				state = State.idle;
+				StartCoroutine("ShowWindow", false);
 				break;
 			//メッセージ表示中
 			case State.showWindow:

@@ -632,10 +632,7 @@ public class Tutorial : BaseScene
             yield return new WaitForSeconds(Time.deltaTime);
         }
         yield return new WaitForSeconds(0.1f);
-        if (textData.data[textId - 1].id == 0 )
-        {
-            state = State.idlePopUp;
-        }
+        state = State.idlePopUp;
         sendBtnObj.SetActive(true);
     }
     #endregion

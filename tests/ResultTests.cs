@@ -104,13 +104,14 @@ public class ResultTests : Game
     }
 
     [Fact]
-    public void SkippingLevelUpWithoutTrickShowsNoWindow()
+    public void SkippingLevelUpWithoutTrickStillShowsItsMessage()
     {
         Finish(11000, 0, 1);
         Do("wait 6");
         Ok();
-        Assert.Null(GameObject.Find("Window"));
         Assert.False(Find<SsSprite>("LevelUp").IsPlaying());
+        Do("wait 3");
+        Assert.Equal("Level up! You are now level 3.", Text);
         Ok();
         Do("wait 1");
         Assert.Equal(5f, Gauge);
