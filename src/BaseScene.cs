@@ -10,7 +10,7 @@ public class BaseScene : MonoBehaviour
   {
     if (Camera.main != null)
     {
-      Camera.main.rect = ScreenControl.GetViewPortRect(640, 960);
+      Camera.main.rect = ScreenControl.GetViewPortRect(ScreenControl.SCREEN_WIDTH, ScreenControl.SCREEN_HEIGHT);
     }
   }
 
@@ -18,7 +18,7 @@ public class BaseScene : MonoBehaviour
   {
     if (sceneNum > 10)
     {
-      sceneNum = 2;
+      sceneNum = SceneList.MAIN;
     }
 
     if (async == null)

@@ -79,7 +79,7 @@ public class Gallery : BaseScene
 	void Start () 
 	{
 		popUpObj.SetActive (false);
-		TransitionScene(1,false);
+		TransitionScene(SceneList.TITLE,false);
 	}
 
 	void ShowPopUp(int index)

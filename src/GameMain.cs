@@ -306,7 +306,7 @@ public class GameMain : BaseScene
 		if (SingleTon<GameManager>.Instance.sequenceNum >= 3)
 		{
 			// ミニゲームへ遷移
-			TransitionScene(6, false);
+			TransitionScene(SceneList.RESULT, false);
 			gameState = GameMain.State.idle;
 
 			// エフェクトプレイ

@@ -131,7 +131,7 @@ public class Help : BaseScene
 			}
 			else
 			{
-				Application.LoadLevel(1);
+				Application.LoadLevel(SceneList.TITLE);
 			}
 		}
 	}
@@ -173,7 +173,7 @@ public class Help : BaseScene
 		}
 		else
 		{
-			Application.LoadLevel(1);
+			Application.LoadLevel(SceneList.TITLE);
 		}
 		backBtn.SetFrameAnimationPlay(0);
 	}

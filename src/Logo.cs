@@ -14,7 +14,7 @@ public class Logo : BaseScene
 
 		GameObject parent = GameObject.Find ("Canvas");
 		AspectRatioFitter aspectRatioFitter = parent.GetComponent<AspectRatioFitter> ();
-		aspectRatioFitter.aspectRatio = ScreenControl.GetAspectRatio (640,960);
+		aspectRatioFitter.aspectRatio = ScreenControl.GetAspectRatio (ScreenControl.SCREEN_WIDTH,ScreenControl.SCREEN_HEIGHT);
 
 		Time.timeScale = 1.0f;
 
@@ -24,7 +24,7 @@ public class Logo : BaseScene
 
 	void Start () 
 	{
-		TransitionScene (1,false);
+		TransitionScene (SceneList.TITLE,false);
 	}
 
 	void Update () 

@@ -71,8 +71,8 @@ public class MiniGameBMain : MiniGameBase, UnityEngine.EventSystems.IDragHandler
     isMiss = false;
 
     Rect viewPort = Camera.main.rect;
-    float hRate = UnityEngine.Screen.width * viewPort.width / 640f;
-    float vRate = UnityEngine.Screen.height * viewPort.height / 960f;
+    float hRate = UnityEngine.Screen.width * viewPort.width / ScreenControl.SCREEN_WIDTH;
+    float vRate = UnityEngine.Screen.height * viewPort.height / ScreenControl.SCREEN_HEIGHT;
     screenRatio = new Vector2(hRate, vRate);
   }
 

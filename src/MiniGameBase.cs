@@ -99,7 +99,7 @@ public class MiniGameBase : BaseScene
         {
           ballSpeed = 0;
           ballState = BallState.idle;
-          Application.LoadLevel(2);
+          Application.LoadLevel(SceneList.MAIN);
         }
 
         break;
@@ -144,7 +144,7 @@ public class MiniGameBase : BaseScene
         GameObject textObj = (object)Instantiate(Resources.Load("Prefab/MiniGame/TrickNameAnim")) as GameObject;
         textObj.name = "MGameTrickNameAnim";
 
-        TransitionScene(2, false);
+        TransitionScene(SceneList.MAIN, false);
 
         SsSprite trickNameAnim = textObj.GetComponent<SsSprite>();
         trickNameAnim.Play(ssDB.GetAnime(trickTextData.data[trickNum].trickNameAnimName));

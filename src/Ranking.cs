@@ -87,7 +87,7 @@ public class Ranking : BaseScene
 
 	void Start () 
 	{
-		TransitionScene (1, false);
+		TransitionScene (SceneList.TITLE, false);
 		count = 0;
 		isFade = false;
 	}

@@ -31,7 +31,7 @@ public class Title : BaseScene
 		base.Awake();
 
 		//カメラアスペクトわわり 
-		Camera.main.rect = ScreenControl.GetViewPortRect(640.0f, 960.0f);
+		Camera.main.rect = ScreenControl.GetViewPortRect(ScreenControl.SCREEN_WIDTH, ScreenControl.SCREEN_HEIGHT);
 		//SpriteStudioのアセットデータベース
 		SsAssetDatabase ssDB = GameObject.Find("SpriteStudioDatabase").GetComponent<SsAssetDatabase>();
 		

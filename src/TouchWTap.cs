@@ -41,8 +41,8 @@ public class TouchWTap : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerD
         var height = (Screen.height * rect.height);
         var width = (Screen.width * rect.width);
 
-        var sw = width / 640f;
-        var sh = height / 960f;
+        var sw = width / ScreenControl.SCREEN_WIDTH;
+        var sh = height / ScreenControl.SCREEN_HEIGHT;
         screenRatio = new Vector2(sw, sh);
     }
 

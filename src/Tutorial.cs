@@ -131,7 +131,7 @@ public class Tutorial : BaseScene
             };
             GameManager.Instance.fade.SettingUpdate(GameObject.Find("PopUpCamera").GetComponent<Camera>());
             GameManager.Instance.fade.StartFadeIn();
-            TransitionScene(2);
+            TransitionScene(SceneList.MAIN);
         };
 
         skipBtn.SetActive(false);
@@ -154,7 +154,7 @@ public class Tutorial : BaseScene
     private void Start()
     {
         var aspect = GameObject.Find("MinigameImage").GetComponent<AspectRatioFitter>();
-        aspect.aspectRatio = ScreenControl.GetAspectRatio(640, 960);
+        aspect.aspectRatio = ScreenControl.GetAspectRatio(ScreenControl.SCREEN_WIDTH, ScreenControl.SCREEN_HEIGHT);
 
         for (int i = 0; i < minigameSS.Length; i++)
         {
@@ -585,7 +585,7 @@ public class Tutorial : BaseScene
                 ShowBall();
                 break;
             case 15:
-                TransitionScene(2);
+                TransitionScene(SceneList.MAIN);
                 PlayerPrefs.SetInt("Tutorial", 1);
                 GameManager.Instance.fade.fadeInFinishedCallback = () =>
                 {
