@@ -57,10 +57,10 @@ public class Help : BaseScene
 
 		btnGroup = GameObject.Find ("Animation");
 		btns = new ButtonAnimation[4];
-		btns[0] = GameObject.Find ("BaseOperation").GetComponent<ButtonAnimation>();
-		btns[1] = GameObject.Find ("GameFlow").GetComponent<ButtonAnimation>();
-		btns[2] = GameObject.Find ("HowToTrick").GetComponent<ButtonAnimation>();
-		btns[3] = GameObject.Find ("GetTrick").GetComponent<ButtonAnimation>();
+		btns[BASE_OPERATION] = GameObject.Find ("BaseOperation").GetComponent<ButtonAnimation>();
+		btns[GAME_FLOW] = GameObject.Find ("GameFlow").GetComponent<ButtonAnimation>();
+		btns[HOW_TO_TRICK] = GameObject.Find ("HowToTrick").GetComponent<ButtonAnimation>();
+		btns[GET_TRICK] = GameObject.Find ("GetTrick").GetComponent<ButtonAnimation>();
 		for(int i = 0;i < btns.Length;i++)
 		{
 			string number = (i + 1).ToString();

@@ -82,7 +82,7 @@ public class Player : MonoBehaviour
 	void Awake()
 	{
         // リフト回数をセット
-        this.liftNum = SingleTon<GameManager>.Instance.sequenceNum * 29;
+        this.liftNum = SingleTon<GameManager>.Instance.sequenceNum * TrickControl.FASE;
 		// SsDatabase取得
 		this.ssDB = GameObject.Find("SpriteStudioDatabase").GetComponent<SsAssetDatabase>();
 		this.ssSprite = GetComponent<SsSprite>();
@@ -497,7 +497,7 @@ public class Player : MonoBehaviour
 		{
 			// trickS costs 4 trick points and trickXS costs 3; for example, 10 points with trickS
 			// leaves 6.
-			SingleTon<GameManager>.Instance.trickPoint -= (this.liftType == LiftingType.trickS) ? 4 : 3;
+			SingleTon<GameManager>.Instance.trickPoint -= (this.liftType == LiftingType.trickS) ? TrickControl.TRICK_S_POINT : TrickControl.TRICK_XS_POINT;
 			this.trickNum = TrickControl.GetTrickNumber(this.liftType, this.isStand);
 			// トリック名演出を行う
 			this.PlayTrickAnim(this.liftType);

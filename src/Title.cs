@@ -134,14 +134,14 @@ public class Title : BaseScene
 		}
 		
 		//ボタン出現制御
-		if(btns[0].gameObject.activeSelf == false && titleAnim.AnimFrame > 140.0f)
+		if(btns[START].gameObject.activeSelf == false && titleAnim.AnimFrame > 140.0f)
 		{
 			titleAnim.StartFrame = 140.0f;//見出しアニメを最初に戻す
 			ShowBtns();
 		}
 		
 		//ボタンアニメーション再生制御
-		if(btns[0].gameObject.activeSelf == true)
+		if(btns[START].gameObject.activeSelf == true)
 		{
 			btnsAnimTime += Time.deltaTime;
 		}
