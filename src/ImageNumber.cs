@@ -53,7 +53,7 @@ public class ImageNumber : MonoBehaviour
 
             for(int i = 0; i < numbers.Length; i++)
             {
-                numbers[i] = root.FindChild(System.String.Concat("Num", i)).GetComponent<Image>();
+                numbers[i] = root.FindChild("Num" + i).GetComponent<Image>();
             }
         }
 

@@ -39,7 +39,7 @@ public class MiniGameBMain : MiniGameBase, UnityEngine.EventSystems.IDragHandler
 
     for (int i = 0; i < ARROW_COUNT; i++)
     {
-      GameObject instantiateObj = (object)Instantiate(arrowObj) as GameObject;
+      GameObject instantiateObj = Instantiate(arrowObj) as GameObject;
       instantiateObj.name = "Arrow" + i;
 
       arrows[i] = instantiateObj.transform;

@@ -37,7 +37,7 @@ public class MiniGameBase : BaseScene
     ssDB = GameObject.Find("SpriteStudioDatabase").GetComponent<SsAssetDatabase>();
 
     GameObject.Find("AnimationCamera").GetComponent<Camera>().rect = Camera.main.rect;
-    GameObject bgScreen = (object)Instantiate(Resources.Load("Prefab/MiniGame/MiniGameBG")) as GameObject;
+    GameObject bgScreen = Instantiate(Resources.Load("Prefab/MiniGame/MiniGameBG")) as GameObject;
     ballObj = GameObject.Find("Ball").transform;
     bgScreen.transform.FindChild("BgCamera").GetComponent<Camera>().rect = Camera.main.rect;
 
@@ -122,7 +122,7 @@ public class MiniGameBase : BaseScene
 
     state = State.result;
 
-    GameObject resultObj = (object)Instantiate(Resources.Load("Prefab/MiniGame/MiniGameResult")) as GameObject;
+    GameObject resultObj = Instantiate(Resources.Load("Prefab/MiniGame/MiniGameResult")) as GameObject;
     resultObj.transform.SetPosZ(-5);
 
     SsSprite result = resultObj.GetComponent<SsSprite>();
@@ -141,7 +141,7 @@ public class MiniGameBase : BaseScene
         LiftingType type = SingleTon<GameManager>.Instance.sequenceNum > 2 ? LiftingType.SittingOffWithThree : LiftingType.SittingOffWithOne;
         trickNum = TrickControl.GetTrickNumber(type);
 
-        GameObject textObj = (object)Instantiate(Resources.Load("Prefab/MiniGame/TrickNameAnim")) as GameObject;
+        GameObject textObj = Instantiate(Resources.Load("Prefab/MiniGame/TrickNameAnim")) as GameObject;
         textObj.name = "MGameTrickNameAnim";
 
         TransitionScene(SceneList.MAIN, false);

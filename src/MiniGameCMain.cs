@@ -54,7 +54,7 @@ public class MiniGameCMain : MiniGameBase, UnityEngine.EventSystems.IPointerDown
       //Y軸のみ操作、X,Zは初期値
       Vector3 pos = frame1.transform.position;
       pos.y = ((i - 6) * FRAME_DIS);
-      GameObject frame = (object)Instantiate(frame1, pos, Quaternion.identity) as GameObject;
+      GameObject frame = Instantiate(frame1, pos, Quaternion.identity) as GameObject;
       frame.name = "Frame" + i;
       frame.transform.SetParent(frameParent);
 

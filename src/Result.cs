@@ -223,7 +223,7 @@ public class Result : BaseScene
 			//指定の点まで数え上げ
 			while(setScore[i] > showScore)
 			{
-				showScore += Mathf.Max(1, (int)((float)score * Time.deltaTime));
+				showScore += Mathf.Max(1, (int)(score * Time.deltaTime));
 				scoreSprite[i].ValueUpdate(showScore);
 				yield return null;
 			}
@@ -417,7 +417,7 @@ public class Result : BaseScene
 		float expSum = exp + score;
 		
 		//終了フレーム割り出し or レベルアップに使ったスコア算出
-		float fFrame = (float)expSum / (float)levelData.levelUpData[level].needExp * 100.0f;
+		float fFrame = expSum / levelData.levelUpData[level].needExp * 100.0f;
 		
 		if(fFrame > 100.0f)
 		{
@@ -542,7 +542,7 @@ public class Result : BaseScene
 	//OKボタンを押した時のアクション
 	private void OKBtnAction()
 	{
-		OkBtn.SetFrameAnimationPlay(0.0f, default(int), SsAnimePlayDirection.Forward);
+		OkBtn.SetFrameAnimationPlay(0.0f, 0, SsAnimePlayDirection.Forward);
 		switch(state)
 		{
 			//スコア増加中

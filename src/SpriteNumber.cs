@@ -169,7 +169,7 @@ public class SpriteNumber : MonoBehaviour
 
             for(int i = 0; i < numbers.Length; i++)
             {
-                numbers[i] = root.FindChild(System.String.Concat("Num", i)).GetComponent<SpriteRenderer>();
+                numbers[i] = root.FindChild("Num" + i).GetComponent<SpriteRenderer>();
             }
         }
 

@@ -21,7 +21,7 @@ public class SsFpsCounter : MonoBehaviour
 
     public void OnGUI()
     {
-        GUILayout.Label(string.Empty + fps.ToString("f2"));
+        GUILayout.Label(fps.ToString("f2"));
     }
 
     public void Update()

@@ -72,7 +72,7 @@ public class SsKeyFrameBase<T> : SsKeyFrameInterface
         }
 
         // rhs must be an SsKeyFrameBase of the same T, or the cast throws.
-        SsKeyFrameBase<T> r = (SsKeyFrameBase<T>)(object)rhs;
+        SsKeyFrameBase<T> r = (SsKeyFrameBase<T>)rhs;
         if(!Value.Equals(r.Value))
         {
             return false;

@@ -158,7 +158,7 @@ public class TrickControl
             case LiftingType.trickM:
             {
                 // trickM gets the base divided by 1.5, truncated, so base 1000 gives 666.
-                ret = (int)((float)baseScore / 1.5f);
+                ret = (int)(baseScore / 1.5f);
             }
             break;
 

@@ -647,7 +647,7 @@ public class Tutorial : BaseScene
         dummyBall.transform.position = ball.transform.position;
         dummyBall.transform.localRotation = ball.transform.localRotation;
         dummyBall.SetActive(true);
-        ballVelocity = (Vector2)ball.ballRigidbody.velocity;
+        ballVelocity = ball.ballRigidbody.velocity;
         ball.gameObject.SetActive(false);
     }
 
