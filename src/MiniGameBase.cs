@@ -134,8 +134,8 @@ public class MiniGameBase : BaseScene
     {
       result.AnimationFinished = sprite =>
       {
-        Object textData = Resources.Load("Data/TrickData", typeof(TrickScoreData));
-        TrickScoreData trickTextData = (TrickScoreData)textData;
+        Object trickObject = Resources.Load("Data/TrickData", typeof(TrickScoreData));
+        TrickScoreData trickData = (TrickScoreData)trickObject;
 
         int trickNum = 7;
         LiftingType type = SingleTon<GameManager>.Instance.sequenceNum > 2 ? LiftingType.SittingOffWithThree : LiftingType.SittingOffWithOne;
@@ -147,7 +147,7 @@ public class MiniGameBase : BaseScene
         TransitionScene(SceneList.MAIN, false);
 
         SsSprite trickNameAnim = textObj.GetComponent<SsSprite>();
-        trickNameAnim.Play(ssDB.GetAnime(trickTextData.data[trickNum].trickNameAnimName));
+        trickNameAnim.Play(ssDB.GetAnime(trickData.data[trickNum].trickNameAnimName));
         trickNameAnim.EndFrame = 20;
         trickNameAnim.AnimationFinished = ssSprite =>
         {
@@ -155,8 +155,8 @@ public class MiniGameBase : BaseScene
           trickNameAnim.Pause();
           trickNameAnim.EndFrame = 40;
 
-          trickTextData = null;
-          textData = null;
+          trickData = null;
+          trickObject = null;
           Resources.UnloadUnusedAssets();
         };
 
