@@ -23,8 +23,6 @@ public class GameMain : BaseScene
 
 	public GameMain.State gameState;
 
-	private static GameManager.TrickTimeAnimFinished at;
-
 	/// <summary>
 	/// 起動時処理
 	/// </summary>
